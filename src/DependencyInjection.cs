@@ -12,6 +12,7 @@ namespace Miravia.Application {
         public static IServiceCollection AddApplication(this IServiceCollection services) {
             // One shared cache, so cached lookups persist across transient service instances.
             services.AddSingleton<IAppCache, CachingService>();
+            services.AddAutoMapper(typeof(DependencyInjection).Assembly);
 
             services.AddSingleton<StoreContext>();
             services.AddSingleton<Tracker>();

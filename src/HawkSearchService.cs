@@ -204,13 +204,6 @@ namespace Miravia.Application
         public string Name { get; set; }
     }
 
-    public interface IHawkSearchService
-    {
-        Task<SearchResult> GetSearchResultsAsync(SearchRequest request, HawkSearchTrackingTypeId hawkSearchTrackingTypeId = HawkSearchTrackingTypeId.InitialSearch, CancellationToken cancellationToken = default);
-
-        Task<AutocompleteResult> GetData(AutocompleteRequest request, CancellationToken cancellationToken = default);
-    }
-
     /// <summary>
     /// Calls the hosted search service through the named "Hawksearch" HTTP client; failed or
     /// non-success calls yield empty results instead of null.

@@ -1,6 +1,6 @@
 using System;
 
-namespace Miravia.Application
+namespace Miravia.Application.HawkSearch
 {
     /// <summary>
     /// Payload sent with a tracking event; EventData holds the serialized form of one of the event

@@ -120,17 +120,17 @@ namespace Miravia.Application
         {
             if (screenName.Contains("product-details", StringComparison.OrdinalIgnoreCase))
             {
-                return (int)HawkSearchTrackingPageTypeId.ProductDetail;
+                return (int)HawkSearchTrackingPageTypeId.ProductDetailsPage;
             }
             else if (screenName.Contains("landing", StringComparison.OrdinalIgnoreCase))
             {
-                return (int)HawkSearchTrackingPageTypeId.Landing;
+                return (int)HawkSearchTrackingPageTypeId.LandingPage;
             }
             else if (screenName.Contains("my-list", StringComparison.OrdinalIgnoreCase))
             {
-                return (int)HawkSearchTrackingPageTypeId.MyList;
+                return (int)HawkSearchTrackingPageTypeId.ShoppingCartPage;
             }
-            return (int)HawkSearchTrackingPageTypeId.Other;
+            return (int)HawkSearchTrackingPageTypeId.AllOtherPageTypes;
         }
 
         private async Task<HawkSearchTrackingRequest> GetTrackingRequestAsync(string eventType, object eventData)

@@ -38,7 +38,7 @@ namespace Miravia.Application
         /// </summary>
         public T GetOrAdd<T>(Func<T> func, string keySuffix = "", [CallerMemberName]string callerName = null) where T : new()
         {
-            if (_cachingBehavior == ServiceCachingBehavior.BypassCache)
+            if (_cachingBehavior == ServiceCachingBehavior.DisableCaching)
             {
                 return func.Invoke();
             }
@@ -53,7 +53,7 @@ namespace Miravia.Application
 
         public async Task<T> GetOrAddAsync<T>(Func<Task<T>> func, string keySuffix = "", [CallerMemberName] string callerName = null) where T : new()
         {
-            if (_cachingBehavior == ServiceCachingBehavior.BypassCache)
+            if (_cachingBehavior == ServiceCachingBehavior.DisableCaching)
             {
                 return await func.Invoke();
             }
@@ -68,7 +68,7 @@ namespace Miravia.Application
         /// </summary>
         public void Remove(string key)
         {
-            if (_cachingBehavior == ServiceCachingBehavior.BypassCache)
+            if (_cachingBehavior == ServiceCachingBehavior.DisableCaching)
             {
                 return;
             }

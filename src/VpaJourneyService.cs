@@ -7,11 +7,6 @@ using System.Threading.Tasks;
 
 namespace Miravia.Application
 {
-    public interface IJourneyService
-    {
-        Task<List<JourneyDto>> GetAllAsync();
-    }
-
     public class JourneyService : ServiceBase, IJourneyService
     {
         private readonly HttpClient _client;
