@@ -134,8 +134,8 @@ namespace Miravia.Application
                 var response = await _client.PostAsync("vpa/forms/take-the-next-step", content);
                 var data = await response.Content.ReadAsStringAsync();
                 // The body is read whatever the status code, because validation errors arrive as
-                // the response payload; an empty body deserialises to null and replaces the
-                // dictionary.
+                // the response payload; a failed status with an empty body is a failure.
+                if (!response.IsSuccessStatusCode && string.IsNullOrWhiteSpace(data)) response.EnsureSuccessStatusCode();
                 Errors = JsonConvert.DeserializeObject<Dictionary<string, List<string>>>(data);
             }
             catch (Exception e) when (!(e is TimeoutException))
@@ -165,7 +165,8 @@ namespace Miravia.Application
                 var response = await _client.PostAsync("vpa/forms/samples-request", content);
                 var data = await response.Content.ReadAsStringAsync();
                 // Parsed regardless of status code; the middleware's error map is passed through
-                // as-is.
+                // as-is, and a failed status with an empty body is a failure.
+                if (!response.IsSuccessStatusCode && string.IsNullOrWhiteSpace(data)) response.EnsureSuccessStatusCode();
                 Errors = JsonConvert.DeserializeObject<Dictionary<string, List<string>>>(data);
             }
             catch (Exception e) when (!(e is TimeoutException))

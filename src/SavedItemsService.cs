@@ -87,15 +87,15 @@ namespace Miravia.Application
 
         private async Task<List<Guid>> ReadSavedItemsFromJsonFile()
         {
-            // Any read or parse failure yields an empty list, so a following add stores only the
-            // new id.
+            // A parse failure yields an empty list, so a following add stores only the new id; a
+            // read failure reaches the caller, so the file isn't overwritten.
             try
             {
                 var jsonFileContents = await GetIsolatedStorageFileContent();
 
                 return JsonConvert.DeserializeObject<List<Guid>>(jsonFileContents);
             }
-            catch (Exception e)
+            catch (JsonException e)
             {
                 Console.WriteLine(e.Message);
                 return new List<Guid>();

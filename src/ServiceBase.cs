@@ -63,7 +63,7 @@ namespace Miravia.Application
         }
 
         /// <summary>
-        /// Needs the full composed key; with bypass enabled nothing was cached, so this does
+        /// Needs the full composed key; with caching disabled nothing was cached, so this does
         /// nothing.
         /// </summary>
         public void Remove(string key)

@@ -10,7 +10,8 @@ using Xunit;
 namespace Miravia.Application.Tests
 {
     /// <summary>
-    /// The named clients against a listener of the test's own, called by absolute URL.
+    /// The named clients against a listener of the test's own, called by absolute URL or as the
+    /// Middleware base URL.
     /// </summary>
     public class HttpClientPolicyTests : IAsyncLifetime
     {
@@ -29,6 +30,7 @@ namespace Miravia.Application.Tests
                 Interlocked.Increment(ref _slowCalls);
                 await Task.Delay(TimeSpan.FromSeconds(HttpClientConfiguration.HttpClientTimeout + 3), context.RequestAborted);
             });
+            _listener.MapPost("/vpa/forms/{form}", () => Results.StatusCode(500));
             return _listener.StartAsync();
         }
 
@@ -46,6 +48,17 @@ namespace Miravia.Application.Tests
         {
             await Assert.ThrowsAsync<TimeoutException>(() => _client.GetAsync(Url + "/slow"));
             Assert.Equal(HttpClientConfiguration.HttpClientRetryCount + 1, _slowCalls);
+        }
+
+        [Fact]
+        public async Task AFormThatEndsInAServerErrorWithNoBodyGivesAGeneralError()
+        {
+            var services = new ServiceCollection().AddApplication();
+            services.AddHttpClient(HttpClients.Middleware, client => client.BaseAddress = new Uri(Url + "/"));
+            var forms = services.BuildServiceProvider().GetRequiredService<IFormSubmissionService>();
+
+            Assert.Equal(new[] { "general" }, (await forms.SubmitTakeNextStep(new TakeNextStepRequest())).Keys);
+            Assert.Equal(new[] { "general" }, (await forms.SubmitSamples(new GetSamplesRequest())).Keys);
         }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.IO.IsolatedStorage;
 using System.Linq;
 using System.Net.Http;
@@ -114,6 +115,14 @@ namespace Miravia.Application.Tests
 
             await saved.DeleteSavedItem(ColdCup16);
             Assert.Equal(new[] { ColdCup24 }, (await Get<ISavedItemsService>().GetSavedItemsAsync()).Select(p => p.Id));
+
+            // While the file can't be read, listing and adding fail rather than start from an empty list.
+            using (store.OpenFile("SavedItems.json", FileMode.Open, FileAccess.Read, FileShare.None))
+            {
+                await Assert.ThrowsAsync<IsolatedStorageException>(() => saved.GetSavedItemsAsync());
+                await Assert.ThrowsAsync<IsolatedStorageException>(() => saved.AddSavedItem(ColdCup16));
+            }
+            Assert.Equal(new[] { ColdCup24 }, (await saved.GetSavedItemsAsync()).Select(p => p.Id));
         }
 
         [Fact]
