@@ -43,7 +43,7 @@ namespace Miravia.Application
         private readonly HttpClient _client;
         public AttributeService(IHttpClientFactory httpClientFactory, IAppCache cacheService) : base(cacheService)
         {
-            _client = httpClientFactory.CreateClient("Middleware");
+            _client = httpClientFactory.CreateClient(HttpClients.Middleware);
         }
 
         public async Task<AttributeValues> GetAttributeValuesByCode(string code)

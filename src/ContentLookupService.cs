@@ -8,7 +8,7 @@ namespace Miravia.Application {
         private readonly HttpClient _client;
 
         public ContentLookupService(IHttpClientFactory clientFactory) {
-            _client = clientFactory.CreateClient("Middleware");
+            _client = clientFactory.CreateClient(HttpClients.Middleware);
         }
 
         /// <summary>

@@ -34,7 +34,7 @@ namespace Miravia.Application {
             services.AddTransient<IIssueService, IssueService>();
             services.AddTransient<IGooglePlacesService, GooglePlacesService>();
 
-            services.AddHttpClient("Middleware", client => {
+            services.AddHttpClient(HttpClients.Middleware, client => {
                 client.BaseAddress = new Uri(MiddlewareConfiguration.MiddlewareBaseUrl);
                 // Infinite here so only the per-attempt handler timeout applies; otherwise the
                 // client's overall timeout would cap all retries together.
@@ -43,14 +43,14 @@ namespace Miravia.Application {
             .ConfigurePrimaryHttpMessageHandler(() => new HttpClientTimeoutHandler())
             .AddPolicyHandler(GetRetryPolicy()); // PollyDelegatingHandler), always go last
 
-            services.AddHttpClient("Hawksearch", client => {
+            services.AddHttpClient(HttpClients.Hawksearch, client => {
                 client.BaseAddress = new Uri(HawkConfiguration.HawksearchBaseUrl);
                 client.Timeout = System.Threading.Timeout.InfiniteTimeSpan;
             })
             .ConfigurePrimaryHttpMessageHandler(() => new HttpClientTimeoutHandler())
             .AddPolicyHandler(GetRetryPolicy()); // PollyDelegatingHandler), always go last
 
-            services.AddHttpClient("HawksearchTracking", client => {
+            services.AddHttpClient(HttpClients.HawksearchTracking, client => {
                 client.BaseAddress = new Uri(HawkConfiguration.HawksearchTrackingBaseUrl);					
 				// Removes any default agent so only the single value added below is sent.
 				client.DefaultRequestHeaders.Remove("User-Agent");

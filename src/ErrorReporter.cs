@@ -14,7 +14,7 @@ namespace Miravia.Application {
         private readonly Version _appVersion;
 
         public ErrorReporter(IHttpClientFactory httpClientFactory, IMapper mapper) {
-            _httpClient = httpClientFactory.CreateClient("Middleware");
+            _httpClient = httpClientFactory.CreateClient(HttpClients.Middleware);
             _mapper = mapper;
             // Read once; throws if no entry assembly exists.
             _appVersion = Assembly.GetEntryAssembly().GetName().Version;

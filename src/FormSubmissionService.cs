@@ -118,7 +118,7 @@ namespace Miravia.Application
         private readonly ErrorReporter _errorReporter;
         public FormSubmissionService(IHttpClientFactory httpClientFactory, ErrorReporter errorReporter)
         {
-            _client = httpClientFactory.CreateClient("Middleware");
+            _client = httpClientFactory.CreateClient(HttpClients.Middleware);
             _errorReporter = errorReporter;
         }
 

@@ -65,7 +65,7 @@ namespace Miravia.Application
         private readonly HttpClient _client;
         public GuidedQuestionService(IHttpClientFactory httpClientFactory, IAppCache appCache) : base(appCache)
         {
-            _client = httpClientFactory.CreateClient("Middleware");
+            _client = httpClientFactory.CreateClient(HttpClients.Middleware);
         }
 
         public async Task<List<GuidedQuestionCategory>> GetCategoriesAsync()

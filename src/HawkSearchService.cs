@@ -216,7 +216,7 @@ namespace Miravia.Application
 
         public HawkSearchService(IHttpClientFactory clientFactory, IAppCache cacheService, HawkSearchTrackingService hawkSearchTrackingService, ErrorReporter errorReporter) : base(cacheService)
         {
-            _client = clientFactory.CreateClient("Hawksearch");
+            _client = clientFactory.CreateClient(HttpClients.Hawksearch);
             _hawkSearchTrackingService = hawkSearchTrackingService;
             _errorReporter = errorReporter;
         }

@@ -27,7 +27,7 @@ namespace Miravia.Application
         {
             _visitorService = visitorService;
             _storeContext = storeContext;
-            _client = clientFactory.CreateClient("HawksearchTracking");
+            _client = clientFactory.CreateClient(HttpClients.HawksearchTracking);
         }
 
         public async Task TrackPageLoadAsync(string pageUrl)
@@ -42,7 +42,7 @@ namespace Miravia.Application
                 RequestPath = pageUrl
             };
 
-            var request = await GetTrackingRequestAsync("PageLoad", eventData);
+            var request = await GetTrackingRequestAsync(HawkSearchTrackingEventType.PageLoad, eventData);
 
             await SendTrackingRequestAsync(request);
         }
@@ -72,7 +72,7 @@ namespace Miravia.Application
                 TypeId = ((int)hawkSearchTrackingTypeId).ToString()
             };
 
-            var request = await GetTrackingRequestAsync("Search", eventData);
+            var request = await GetTrackingRequestAsync(HawkSearchTrackingEventType.Search, eventData);
 
             await SendTrackingRequestAsync(request);
         }
@@ -84,7 +84,7 @@ namespace Miravia.Application
                 TrackingId = searchTrackingId,
                 UniqueId = uniqueId
             };
-            var request = await GetTrackingRequestAsync("Click", eventData);
+            var request = await GetTrackingRequestAsync(HawkSearchTrackingEventType.Click, eventData);
             await SendTrackingRequestAsync(request);
         }
 
@@ -96,7 +96,7 @@ namespace Miravia.Application
                 Name = name,
                 Url = url
             };
-            var request = await GetTrackingRequestAsync("AutoCompleteClick", eventData);
+            var request = await GetTrackingRequestAsync(HawkSearchTrackingEventType.AutoCompleteClick, eventData);
             await SendTrackingRequestAsync(request);
         }
 

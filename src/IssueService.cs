@@ -9,7 +9,7 @@ namespace Miravia.Application {
         private readonly HttpClient _client;
 
         public IssueService(IHttpClientFactory httpClientFactory, IAppCache cacheService) : base(cacheService) {
-            _client = httpClientFactory.CreateClient("Middleware");
+            _client = httpClientFactory.CreateClient(HttpClients.Middleware);
         }
 
         public async Task<List<Issue>> GetAllAsync() {

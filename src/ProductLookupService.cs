@@ -15,7 +15,7 @@ namespace Miravia.Application
 
         public ProductLookupService(IHttpClientFactory httpClientFactory, IMapper mapper)
         {
-            _client = httpClientFactory.CreateClient("Middleware");
+            _client = httpClientFactory.CreateClient(HttpClients.Middleware);
             _mapper = mapper;
         }
 

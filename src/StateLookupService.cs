@@ -9,7 +9,7 @@ namespace Miravia.Application {
         private readonly HttpClient _client;
 
         public StateLookupService(IHttpClientFactory clientFactory, IAppCache cacheService) : base(cacheService) {
-            _client = clientFactory.CreateClient("Middleware");
+            _client = clientFactory.CreateClient(HttpClients.Middleware);
         }
 
         public async Task<List<State>> GetAllAsync() {

@@ -16,7 +16,7 @@ namespace Miravia.Application
         /// </summary>
         public JourneyService(IHttpClientFactory clientFactory, IAppCache cacheService) : base(cacheService)
         {
-            _client = clientFactory.CreateClient("Middleware");
+            _client = clientFactory.CreateClient(HttpClients.Middleware);
         }
 
         public async Task<List<JourneyDto>> GetAllAsync()
