@@ -41,14 +41,14 @@ namespace Miravia.Application {
                 client.Timeout = System.Threading.Timeout.InfiniteTimeSpan;
             })
             .ConfigurePrimaryHttpMessageHandler(() => new HttpClientTimeoutHandler())
-            .AddPolicyHandler(GetRetryPolicy()); // PollyDelegatingHandler), always go last
+            .AddPolicyHandler(GetRetryPolicy()); // PolicyHttpMessageHandler, always goes last
 
             services.AddHttpClient(HttpClients.Hawksearch, client => {
                 client.BaseAddress = new Uri(HawkConfiguration.HawksearchBaseUrl);
                 client.Timeout = System.Threading.Timeout.InfiniteTimeSpan;
             })
             .ConfigurePrimaryHttpMessageHandler(() => new HttpClientTimeoutHandler())
-            .AddPolicyHandler(GetRetryPolicy()); // PollyDelegatingHandler), always go last
+            .AddPolicyHandler(GetRetryPolicy()); // PolicyHttpMessageHandler, always goes last
 
             services.AddHttpClient(HttpClients.HawksearchTracking, client => {
                 client.BaseAddress = new Uri(HawkConfiguration.HawksearchTrackingBaseUrl);					
@@ -73,7 +73,7 @@ namespace Miravia.Application {
                 client.Timeout = System.Threading.Timeout.InfiniteTimeSpan;
             })
             .ConfigurePrimaryHttpMessageHandler(() => new HttpClientTimeoutHandler())
-            .AddPolicyHandler(GetRetryPolicy()); // PollyDelegatingHandler), always go last
+            .AddPolicyHandler(GetRetryPolicy()); // PolicyHttpMessageHandler, always goes last
 
             return services;
         }
