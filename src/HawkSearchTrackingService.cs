@@ -103,12 +103,12 @@ namespace Miravia.Application
         private async Task SendTrackingRequestAsync(HawkSearchTrackingRequest request)
         {
             var jsonRequest = JsonConvert.SerializeObject(request);
-            var httpRequest = new StringContent(jsonRequest, Encoding.UTF8, "application/json");
-            var response = await _client.PostAsync("api/trackevent", httpRequest);
+            var content = new StringContent(jsonRequest, Encoding.UTF8, "application/json");
+            var response = await _client.PostAsync("api/trackevent", content);
             // The body is read but not used; a non-success status never throws to the caller.
             if (!response.IsSuccessStatusCode)
             {
-                var data = await response.Content.ReadAsStringAsync();
+                await response.Content.ReadAsStringAsync();
             }
         }
 
