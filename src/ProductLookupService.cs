@@ -45,9 +45,7 @@ namespace Miravia.Application
 
             // A body of "null" gives a null list here, unlike the empty list returned for a failed
             // status.
-            var ret = JsonConvert.DeserializeObject<List<Product>>(await response.Content.ReadAsStringAsync());
-
-            return ret;
+            return JsonConvert.DeserializeObject<List<Product>>(await response.Content.ReadAsStringAsync());
         }
     }
 
