@@ -13,7 +13,7 @@ namespace Miravia.Application
     public interface IGooglePlacesService
     {
         /// <summary>
-        /// Without location types the autocomplete request sets no place-type restriction.
+        /// Without location types the autocomplete request is restricted to regions.
         /// </summary>
         Task<PlacesAutoCompleteResponse> GetPlacesAutoCompleteAsync(string searchInput, IEnumerable<RestrictPlaceType> locationTypes = null);
         Task<PlacesDetailsResponse> GetPlaceDetailsAsync(string placeId);
