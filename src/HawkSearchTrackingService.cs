@@ -116,17 +116,17 @@ namespace Miravia.Application
         /// First match wins, so a URL containing both "product-details" and "landing" counts as a
         /// product detail page.
         /// </summary>
-        private int GetPageType(string screenName)
+        private int GetPageType(string pageUrl)
         {
-            if (screenName.Contains("product-details", StringComparison.OrdinalIgnoreCase))
+            if (pageUrl.Contains("product-details", StringComparison.OrdinalIgnoreCase))
             {
                 return (int)HawkSearchTrackingPageTypeId.ProductDetailsPage;
             }
-            else if (screenName.Contains("landing", StringComparison.OrdinalIgnoreCase))
+            else if (pageUrl.Contains("landing", StringComparison.OrdinalIgnoreCase))
             {
                 return (int)HawkSearchTrackingPageTypeId.LandingPage;
             }
-            else if (screenName.Contains("my-list", StringComparison.OrdinalIgnoreCase))
+            else if (pageUrl.Contains("my-list", StringComparison.OrdinalIgnoreCase))
             {
                 return (int)HawkSearchTrackingPageTypeId.ShoppingCartPage;
             }
