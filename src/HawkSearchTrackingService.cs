@@ -153,9 +153,9 @@ namespace Miravia.Application
             };
         }
 
-        private string Base64Encode(object type)
+        private string Base64Encode(object eventData)
         {
-            var jsonString = JsonConvert.SerializeObject(type);
+            var jsonString = JsonConvert.SerializeObject(eventData);
             return Convert.ToBase64String(Encoding.UTF8.GetBytes(jsonString));
         }
 
